@@ -1,0 +1,670 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Player tank. Reads on-screen touch buttons on Android and arrow keys elsewhere, and draws its
+/// own controls. In multiplayer only the locally owned copy reads input or draws.
+/// </summary>
+public class PlayerTank : BaseTankController {
+
+    private bool isFastShoot;
+    private int fastShootCounter;
+    /// <summary>
+    /// Shots the fast-shoot pickup lasts; counted in ShootBullet, not by time.
+    /// </summary>
+    private const int FAST_SHOOT_COUNT = 6;
+    private const float RECHARGE_TIME_CONST = 0.9f;
+    public Camera playerCamera;
+
+    /// <summary>
+    /// Steps in the health display, so heartsTxt needs heartsCount + 1 textures.
+    /// </summary>
+    private int heartsCount = 5;
+
+    public Texture menuTxt;
+    public Texture leftArrowTxt;
+    public Texture rightArrowTxt;
+    public Texture upArrowTxt;
+    public Texture downArrowTxt;
+
+    public Texture leftArrowPressedTxt;
+    public Texture rightArrowPressedTxt;
+    public Texture upArrowPressedTxt;
+    public Texture downArrowPressedTxt;
+
+    public Texture shootPressedTxt;
+    public Texture shootTxt;
+
+    public Texture shootBonusGrayTxt;
+    public Texture shootBonusTxt;
+    private Texture curShootBonusTxt;
+
+    public Texture speedBonusGrayTxt;
+    public Texture speedBonusTxt;
+    private Texture curSpeedBonusTxt;
+
+    public Texture[] heartsTxt;
+
+    Texture currentHeartTxt;
+
+    Texture currentLAtxt;
+    Texture currentRAtxt;
+    Texture currentUAtxt;
+    Texture currentDAtxt;
+
+    Rect menuRect;
+    Rect leftArrowRect;
+    Rect rightArrowRect;
+    Rect upArrowRect;
+    Rect downArrowRect;
+
+    Rect shootRect;
+    Rect shoot2Rect;
+
+    Rect heartRect;
+    Rect bonusSpeedRect;
+    Rect bonusShootRect;
+
+    bool isMineNetwork;
+
+	
+	// Use this for initialization
+	void Start () 
+    {
+        base.Start();
+
+        // Assigned after base.Start() so this recharge time is the one in effect.
+        RECHARGE_TIME = RECHARGE_TIME_CONST;
+        menuRect = GetMenuRect();
+        leftArrowRect = GetLeftArrowRect();
+        rightArrowRect = GetRightArrowRect();
+        upArrowRect = GetUpArrowRect();
+        downArrowRect = GetDownArrowRect();
+        shootRect = GetShootRect();
+        shoot2Rect = GetShoot2Rect();
+        heartRect = GetHeartRect();
+
+        bonusSpeedRect = GetBonusSpeedRect();
+        bonusShootRect = GetBonusShootRect();
+
+        curShootBonusTxt = shootBonusGrayTxt;
+        curSpeedBonusTxt = speedBonusGrayTxt;
+
+        isFastShoot = false;
+        fastShootCounter = 0;
+
+	    if (isMultiplayer)
+        {
+            // The remote copy's camera is turned off and its body made kinematic, so local physics
+            // does not move the other player's tank.
+            isMineNetwork = networkView.isMine;
+
+		    if (!isMineNetwork)
+            {
+			    playerCamera.enabled = false;
+			    rigidbody.isKinematic = true;
+		    }
+        }
+	}
+
+    /// <summary>
+    /// Restores base speed, normal fire rate and gray bonus icons. 220 must match the checks in
+    /// OnTriggerEnter and WaitAndSetNormalSpeed.
+    /// </summary>
+    protected override void OnEnable()
+    {
+        RECHARGE_TIME = RECHARGE_TIME_CONST;
+        currentMaxSpeed = 220.0f;    
+        curSpeedBonusTxt = speedBonusGrayTxt;
+        curShootBonusTxt = shootBonusGrayTxt;
+        base.OnEnable();
+    }
+	
+	void ResetTank()
+	{
+        if (isMultiplayer)
+        {
+            // Broadcast so every peer resets its own copy of this tank.
+            networkView.RPC("NetworkResetTank", RPCMode.All);
+        }
+        else
+        {
+            LocalResetTank();
+        }
+	}
+
+    [RPC]
+    void NetworkResetTank()
+    {
+        LocalResetTank();
+    }
+
+    void LocalResetTank()
+    {
+        isDestroyed = false;
+        health = 100;
+        if (currentSmokeObject != null)
+        {
+            Destroy(currentSmokeObject, 0.0f);
+            currentSmokeObject = null;
+        }
+        // Reuses OnEnable to clear any active pickups on respawn.
+        OnEnable();
+    }
+	
+	
+	// Update is called once per frame
+    void Update()
+    {
+        if (isMultiplayer)
+        {
+            // Remote copies, and frames where CanDrawGui is false, take no input, so one phone
+            // never drives the other's tank.
+            if (!isMineNetwork || !GameApp.Instance.SharedLevelMPController.CanDrawGui)
+            {
+                return;
+            }
+        }
+
+        // Movement is cleared every frame; the input below reapplies it only while a button or key
+        // is held.
+        ResetWheels();
+        NotUpAndDownPressed();
+
+        currentLAtxt = leftArrowTxt;
+        currentDAtxt = downArrowTxt;
+        currentRAtxt = rightArrowTxt;
+        currentUAtxt = upArrowTxt;
+
+        // Index is (int)(5 * health / 100): 100 gives 5, 50 gives 2, 19 gives 0. Health outside
+        // 0..100 leaves the array.
+        currentHeartTxt = heartsTxt[(int)(heartsCount * (health / 100.0f))];
+
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            foreach (Touch item in Input.touches)
+            {
+                Vector2 item2 = item.position;
+                // Touch y counts from the bottom and GUI rects from the top, so y is flipped.
+                item2.y = Screen.height - item2.y;
+
+                // A touch presses at most one of up or down; shoot and menu are checked
+                // independently.
+                if (upArrowRect.Contains(item2))
+                {
+                    currentUAtxt = upArrowPressedTxt;
+                    UpPressed();
+                }
+                else if (downArrowRect.Contains(item2))
+                {
+                    currentDAtxt = downArrowPressedTxt;
+                    DownPressed();
+                }
+
+                if (shootRect.Contains(item2) || shoot2Rect.Contains(item2))
+                {
+                    ShootPressed();
+                }
+
+                if (menuRect.Contains(item2))
+                {
+                    if (isMultiplayer)
+                    {
+                        GameApp.Instance.SharedLevelMPController.SetPauseMenu(true);
+                    }
+                    else
+                    {
+                        GameApp.Instance.SharedLevelController.SetPauseMenu(true);
+                    }
+                }
+            }
+
+            // Second pass: each touch presses at most one of left or right.
+            foreach (Touch item in Input.touches)
+            {
+                Vector2 item2 = item.position;
+                item2.y = Screen.height - item2.y;
+
+
+                if (leftArrowRect.Contains(item2))
+                {
+                    currentLAtxt = leftArrowPressedTxt;
+                    LeftPressed();
+                }
+                else if (rightArrowRect.Contains(item2))
+                {
+                    currentRAtxt = rightArrowPressedTxt;
+                    RightPressed();
+                }
+            }
+
+
+        }
+        else
+        {
+            // Up wins over down and left over right when both keys are held.
+            if (Input.GetKey(KeyCode.UpArrow))
+            {
+                currentUAtxt = upArrowPressedTxt;
+                UpPressed();
+            }
+            else if (Input.GetKey(KeyCode.DownArrow))
+            {
+                currentDAtxt = downArrowPressedTxt;
+                DownPressed();
+            }
+            else
+            {
+                NotUpAndDownPressed();
+            }
+
+            if (Input.GetKey(KeyCode.LeftArrow))
+            {
+                currentLAtxt = leftArrowPressedTxt;
+                LeftPressed();
+            }
+            else if (Input.GetKey(KeyCode.RightArrow))
+            {
+                currentRAtxt = rightArrowPressedTxt;
+                RightPressed();
+            }
+
+            if (Input.GetKey(KeyCode.Space))
+            {
+                ShootPressed();
+            }
+        }
+    }
+
+    void OnTriggerEnter(Collider _collider)
+    {
+        if (_collider.name == "BonusHealth")
+        {
+            health = 100;
+            if (currentSmokeObject != null)
+            {
+                Destroy(currentSmokeObject, 0.0f);
+                currentSmokeObject = null;
+            }
+        }
+        else if (_collider.name == "BonusSpeed")
+        {
+            // Applies only at base speed, so a second pickup neither stacks nor extends the boost:
+            // 220 becomes 330 for 50 seconds.
+            if (currentMaxSpeed == 220.0f)
+            {
+                currentMaxSpeed *= 1.5f;
+                curSpeedBonusTxt = speedBonusTxt;
+                StartCoroutine(WaitAndSetNormalSpeed(50));
+            }
+        }
+        else if (_collider.name == "BonusFastShoot")
+        {
+            // Same guard for fire rate: 0.9 s becomes about 0.27 s until FAST_SHOOT_COUNT shots
+            // are fired.
+            if (RECHARGE_TIME == RECHARGE_TIME_CONST)
+            {
+                isFastShoot = true;
+                fastShootCounter = 0;
+                curShootBonusTxt = shootBonusTxt;
+                RECHARGE_TIME *= 0.3f;
+            }
+        }
+    }
+
+
+    void OnCollisionEnter(Collision _collision)
+    {
+        // Any collider whose name contains "Bullet" counts as a hit.
+        if (_collision.collider.name.Contains("Bullet"))
+        {
+            if (isMultiplayer)
+            {
+                // Only the owning peer reports the hit, and the RPC applies it on every peer, so
+                // each copy takes the damage once.
+                if (isMineNetwork)
+                {
+                    networkView.RPC("NetworkCollisionBulletEvent", RPCMode.All);
+                }
+            }
+            else
+            {
+                NetworkCollisionBulletEvent();
+            }
+		}
+    }
+
+    [RPC]
+    void NetworkCollisionBulletEvent()
+    {
+        // 10 per hit, so ten hits from full health.
+        health -= 10;
+        base.OnCollisionEnter();
+    }
+
+    [RPC]
+    protected override void ShootBullet()
+    {
+        // On the sixth shot under the bonus, the normal recharge time is restored before the base
+        // shot runs.
+        if (isFastShoot)
+        {
+            fastShootCounter++;
+            if (fastShootCounter >= FAST_SHOOT_COUNT)
+            {
+                isFastShoot = false;
+                fastShootCounter = 0;
+                curShootBonusTxt = shootBonusGrayTxt;
+                RECHARGE_TIME = RECHARGE_TIME_CONST;
+            }
+        }
+        base.ShootBullet();
+    }
+
+    IEnumerator WaitAndSetNormalSpeed(float _time)
+    {
+        yield return new WaitForSeconds(_time);
+        curSpeedBonusTxt = speedBonusGrayTxt;
+        currentMaxSpeed = 220.0f;
+    }
+
+    IEnumerator WaitAndSetNormalShoot(float _time)
+    {
+        yield return new WaitForSeconds(_time);
+        RECHARGE_TIME = RECHARGE_TIME_CONST;
+    }
+
+    protected override void OnZeroHealth()
+    {
+        if (isMultiplayer)
+        {
+            if (isMineNetwork)
+            {
+                // Only the owner announces its destruction; the RPC runs on every peer.
+                networkView.RPC("SendMultiplayerDestroy", RPCMode.All);
+            }
+        }
+        else
+        {
+            GameApp.Instance.SharedLevelController.OnPlayerDestroy();
+        }
+    }
+
+    [RPC]
+    void SendMultiplayerDestroy()
+    {
+        GameApp.Instance.SharedLevelMPController.OnPlayerDestroy(gameObject);
+    }
+
+    void EnableCamera()
+    {
+        playerCamera.enabled = true;
+    }
+
+    void DisableCamera()
+    {
+        playerCamera.enabled = false;
+    }
+
+
+    void OnGUI()
+    {
+        if (isMultiplayer)
+        {
+            if (!isMineNetwork || !GameApp.Instance.SharedLevelMPController.CanDrawGui)
+            {
+                return;
+            }
+        }
+        GUI.DrawTexture(menuRect, menuTxt);
+        GUI.DrawTexture(heartRect, currentHeartTxt);
+        GUI.DrawTexture(leftArrowRect, currentLAtxt);
+        GUI.DrawTexture(rightArrowRect, currentRAtxt);
+        GUI.DrawTexture(upArrowRect, currentUAtxt);
+        GUI.DrawTexture(downArrowRect, currentDAtxt);
+
+        if (currentWeaponStatus == TankWeaponStatus.RECHARGE)
+        {
+            GUI.DrawTexture(shootRect, shootPressedTxt);
+            GUI.DrawTexture(shoot2Rect, shootPressedTxt);
+        }
+        else
+        {
+            GUI.DrawTexture(shootRect, shootTxt);
+            GUI.DrawTexture(shoot2Rect, shootTxt);
+        }
+
+        GUI.DrawTexture(bonusSpeedRect, curSpeedBonusTxt);
+        GUI.DrawTexture(bonusShootRect, curShootBonusTxt);
+    }
+
+    /// <summary>
+    /// Rect takes x, y, width, height, so here "right" is the width, "bottom" is y and "top" is
+    /// height. On a 720-high screen, sideHeight is 180 and the up arrow is 232.2 wide at x = width
+    /// − 232.2, y = 360.
+    /// </summary>
+    Rect GetUpArrowRect()
+    {
+        Rect result;
+        float left, right, bottom, top;
+
+        float sideHeight = Screen.height * 0.25f;
+        right = sideHeight * 1.29f;
+
+        left = Screen.width - right;
+        bottom = Screen.height - sideHeight * 2;
+        top = sideHeight;
+
+        result = new Rect(left, bottom, right, top);
+
+        return result;
+    }
+
+    /// <summary>
+    /// Sits directly below the up arrow, filling the bottom quarter of the right edge.
+    /// </summary>
+    Rect GetDownArrowRect()
+    {
+        Rect result;
+        float left, right, bottom, top;
+
+        float sideHeight = Screen.height * 0.25f;
+        right = sideHeight * 1.29f;
+
+        left = Screen.width - right;
+        bottom = Screen.height - sideHeight;
+        top = sideHeight;
+
+        result = new Rect(left, bottom, right, top);
+
+        return result;
+    }
+
+    /// <summary>
+    /// Left and right arrows sit side by side in the bottom-left corner, each 1.4 quarter-heights
+    /// wide.
+    /// </summary>
+    Rect GetLeftArrowRect()
+    {
+        Rect result;
+        float left, right, bottom, top;
+
+        float sideHeight = Screen.height * 0.25f;
+        right = sideHeight * 1.4f;
+
+        left = 0;
+        bottom = Screen.height - sideHeight;
+        top = sideHeight;
+
+        result = new Rect(left, bottom, right, top);
+
+        return result;
+    }
+
+    Rect GetRightArrowRect()
+    {
+        Rect result;
+        float left, right, bottom, top;
+
+        float sideHeight = Screen.height * 0.25f;
+        right = sideHeight * 1.4f;
+
+        // Starts where the left arrow ends.
+        left = right;
+        bottom = Screen.height - sideHeight;
+        top = sideHeight;
+
+        result = new Rect(left, bottom, right, top);
+
+        return result;
+    }
+
+    /// <summary>
+    /// A square one quarter-height wide, just left of the down arrow.
+    /// </summary>
+    Rect GetShootRect()
+    {
+        Rect result;
+        float left, right, bottom, top;
+
+        float sideHeight = Screen.height * 0.25f;
+        right = sideHeight;
+
+        left = Screen.width - GetDownArrowRect().width - right;
+        bottom = Screen.height - sideHeight;
+        top = sideHeight;
+
+        result = new Rect(left, bottom, right, top);
+
+        return result;
+    }
+
+    /// <summary>
+    /// Stacked directly above the left arrow, so either thumb can fire.
+    /// </summary>
+    Rect GetShoot2Rect()
+    {
+        Rect result;
+        float left, right, bottom, top;
+
+        float sideHeight = Screen.height * 0.25f;
+        right = sideHeight;
+
+        left = 0;
+        bottom = GetLeftArrowRect().y - sideHeight;
+        top = sideHeight;
+
+        result = new Rect(left, bottom, right, top);
+
+        return result;
+    }
+
+    Rect GetScoreRect()
+    {
+        Rect result;
+        float left, right, bottom, top;
+
+        float sideHeight = Screen.height * 0.1f;
+        right = sideHeight;
+
+        left = Screen.width / 2 + right / 2;
+        bottom = sideHeight;
+        top = sideHeight;
+
+        result = new Rect(left, bottom, right, top);
+
+        return result;
+    }
+
+    Rect GetScoreDivRect()
+    {
+        Rect result;
+        float left, right, bottom, top;
+
+        float sideHeight = Screen.height * 0.1f;
+        right = sideHeight;
+
+        left = Screen.width / 2 - right / 2;
+        bottom = sideHeight;
+        top = sideHeight;
+
+        result = new Rect(left, bottom, right, top);
+
+        return result;
+    }
+
+    Rect GetMenuRect()
+    {
+        Rect result;
+        float left, right, bottom, top;
+
+        float sideHeight = Screen.height * 0.15f;
+        right = sideHeight;
+
+        left = 0;
+        bottom = 0;
+        top = sideHeight;
+
+        result = new Rect(left, bottom, right, top);
+
+        return result;
+    }
+
+    /// <summary>
+    /// Heart icon is 15% of screen height, inset half its width from the right edge and half its
+    /// height from the top.
+    /// </summary>
+    Rect GetHeartRect()
+    {
+        Rect result;
+        float left, right, bottom, top;
+
+        float sideHeight = Screen.height * 0.15f;
+        right = sideHeight;
+
+        left = Screen.width - right * 1.5f;
+        bottom = sideHeight * 0.5f;
+        top = sideHeight;
+
+        result = new Rect(left, bottom, right, top);
+
+        return result;
+    }
+
+    /// <summary>
+    /// Bonus icons stack below the menu button: speed at y = 0.25 of screen height, shoot at 0.35.
+    /// </summary>
+    Rect GetBonusSpeedRect()
+    {
+        Rect result;
+        float left, right, bottom, top;
+
+        float sideHeight = Screen.height * 0.1f;
+        right = sideHeight;
+
+        left = right / 2;
+        bottom = GetMenuRect().height  + sideHeight;
+        top = sideHeight;
+
+        result = new Rect(left, bottom, right, top);
+
+        return result;
+    }
+
+    Rect GetBonusShootRect()
+    {
+        Rect result;
+        float left, right, bottom, top;
+
+        float sideHeight = Screen.height * 0.1f;
+        right = sideHeight;
+
+        left = right / 2;
+        bottom = GetMenuRect().height + sideHeight + sideHeight;
+        top = sideHeight;
+
+        result = new Rect(left, bottom, right, top);
+
+        return result;
+    }
+}
