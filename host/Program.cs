@@ -68,13 +68,14 @@ public static class Host
 		return Enumerable.Range(0, _numbers.Length / 2).Select(_i => new Vector2(_numbers[2 * _i], _numbers[2 * _i + 1])).ToArray();
 	}
 
-	// the active object of that name that has a collider
+	// the active object of that name, with a collider to tap or touch
 	static GameObject Find(string _name)
 	{
-		GameObject _object = Object.FindObjectsOfType(typeof(Collider)).Select(_c => ((Collider)_c).gameObject).FirstOrDefault(_g => _g.name == _name);
-		if (!_object)
-			Console.WriteLine("no such object: " + _name);
-		return _object;
+		GameObject _object = GameObject.Find(_name);
+		if (_object && _object.GetComponent<Collider>())
+			return _object;
+		Console.WriteLine("no such object: " + _name);
+		return null;
 	}
 
 	// press and release on the button: a touch on Android, the left mouse button otherwise
@@ -91,7 +92,6 @@ public static class Host
 		Input.mousePosition = _button.transform.position;
 		Input.mouseDown = true;
 		Engine.Frame();
-		Input.mousePosition = _button.transform.position;
 		Input.mouseUp = true;
 		Engine.Frame();
 	}

@@ -87,7 +87,7 @@ namespace UnityEngine
 				_near = System.Math.Max(_near, System.Math.Min(_a, _b));
 				_far = System.Math.Min(_far, System.Math.Max(_a, _b));
 			}
-			_hit = new RaycastHit { distance = _near };
+			_hit = new RaycastHit();
 			return _near <= _far;
 		}
 	}

@@ -195,6 +195,5 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		public float distance;
 	}
 }

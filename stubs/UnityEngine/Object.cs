@@ -49,9 +49,9 @@ namespace UnityEngine
 
 		public static Object[] FindObjectsOfType(Type _type)
 		{
-			IEnumerable<GameObject> _active = GameObject.scene.Where(_g => _g.activeInHierarchy).ToArray();
+			GameObject[] _active = GameObject.scene.Where(_g => _g.activeInHierarchy).ToArray();
 			if (_type == typeof(GameObject))
-				return _active.ToArray();
+				return _active;
 			return _active.SelectMany(_g => _g.components).Where(_type.IsInstanceOfType).ToArray();
 		}
 
