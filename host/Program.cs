@@ -1,7 +1,7 @@
 // Example host: does the engine's part for the game's scripts on the UnityEngine stand-in. It builds
 // each scene in code (art is blank named textures), loads scene 0, runs frames and reads one command
 // a line from standard input:
-//   tap NAME | touch FRAMES X Y [X Y ...] | key KEY [FRAMES] | wait SECONDS | collide A B | screen
+//   tap NAME | touch FRAMES X Y [X Y ...] | key KEY[+KEY ...] [FRAMES] | wait SECONDS | collide A B | screen
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -106,19 +106,25 @@ public static class Host
 		}
 	}
 
-	static void Key(string _name, int _frames)
+	// one key, or several held together as KEY+KEY
+	static void Key(string _names, int _frames)
 	{
 		KeyCode _key;
-		if (!Enum.TryParse(_name, out _key))
+		List<KeyCode> _keys = new List<KeyCode>();
+		foreach (string _name in _names.Split('+'))
 		{
-			Console.WriteLine("no such key: " + _name);
-			return;
+			if (!Enum.TryParse(_name, out _key))
+			{
+				Console.WriteLine("no such key: " + _name);
+				return;
+			}
+			_keys.Add(_key);
 		}
 		for (int _i = 0; _i < _frames; _i++)
 		{
-			Input.held.Add(_key);
+			Input.held.UnionWith(_keys);
 			if (_i == 0)
-				Input.pressed.Add(_key);
+				Input.pressed.UnionWith(_keys);
 			Engine.Frame();
 		}
 	}

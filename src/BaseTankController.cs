@@ -180,7 +180,7 @@ public class BaseTankController : MonoBehaviour
 	protected void Steer(float _plusOrMinus)
 	{
 		//steer in control
-		if(currentWheelStatus == TankWheelStatus.NONE)
+		if(currentWheelStatus != TankWheelStatus.NONE)
 			SetWheelsAngle(STEER_MOVING_ANGLE * _plusOrMinus);
 		else
 		{

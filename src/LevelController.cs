@@ -31,7 +31,7 @@ public class LevelController : MonoBehaviour
 
 	void Update()
 	{
-		if(Input.GetKeyDown(KeyCode.Escape))
+		if(Input.GetKeyDown(KeyCode.Escape) && !resultObject.activeSelf)
 			OnEscapePressed();
 	}
 

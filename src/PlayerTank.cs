@@ -148,7 +148,9 @@ public class PlayerTank : BaseTankController {
             Destroy(currentSmokeObject, 0.0f);
             currentSmokeObject = null;
         }
-        // Reuses OnEnable to clear any active pickups on respawn.
+        // Stops the pickup and recharge timers, then reuses OnEnable to clear any active pickups
+        // on respawn.
+        StopAllCoroutines();
         OnEnable();
     }
 	

@@ -16,7 +16,10 @@ public class TouchListener {
     public void Listen(Touch[] _touches)
     {
         ListenTouches(_touches);
-        ListenMouse();
+        // On a phone the engine also turns touches into mouse clicks, so the mouse is read only
+        // when there are no touches.
+        if (_touches.Length == 0)
+            ListenMouse();
     }
 
     private void ListenTouches(Touch[] _touches)

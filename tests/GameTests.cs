@@ -125,17 +125,22 @@ public class GameTests
 
 	//================ single player ================//
 	[Theory]
-	[InlineData(false, "key UpArrow", "key LeftArrow")]
-	[InlineData(true, "touch 1 1200 270", "touch 1 100 90")]
-	public void ArrowsDriveTheTank(bool _android, string _up, string _left)
+	[InlineData(false, "key UpArrow", "key LeftArrow", "key UpArrow+LeftArrow")]
+	[InlineData(true, "touch 1 1200 270", "touch 1 100 90", "touch 1 1200 270 100 90")]
+	public void ArrowsDriveTheTank(bool _android, string _up, string _left, string _upAndLeft)
 	{
 		string _screen = Level(_android, _up, "screen");
 		Assert.Contains("PlayerTank/Wheel1 torque 30 brake 0 steer 0", _screen);
 		Assert.Contains("draw upArrowPressed", _screen);
+		// standing, it turns on the spot: wide angle and a little torque
 		_screen = Do(_left, "screen");
-		Assert.Contains("PlayerTank/Wheel1 torque 0 brake 50 steer -5", _screen);
-		Assert.Contains("PlayerTank/Wheel3 torque 0 brake 50 steer 5", _screen);
+		Assert.Contains("PlayerTank/Wheel1 torque 6 brake 0 steer -80", _screen);
+		Assert.Contains("PlayerTank/Wheel3 torque 6 brake 0 steer 80", _screen);
 		Assert.Contains("draw leftArrowPressed", _screen);
+		// driving, it keeps its torque and steers a little
+		_screen = Do(_upAndLeft, "screen");
+		Assert.Contains("PlayerTank/Wheel1 torque 30 brake 0 steer -5", _screen);
+		Assert.Contains("PlayerTank/Wheel3 torque 30 brake 0 steer 5", _screen);
 	}
 
 	[Theory]

@@ -251,6 +251,11 @@ namespace UnityEngine
 			Resume(_routine);
 		}
 
+		public void StopAllCoroutines()
+		{
+			routines.Clear();
+		}
+
 		internal void Restart()
 		{
 			awake = started = false;
