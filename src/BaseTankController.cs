@@ -10,7 +10,7 @@ public class BaseTankController : MonoBehaviour
 	//sets of opportunities
 	protected const float TORQUE_NORMAL = 30;
 	protected const float TORQUE_STEER = 6;
-	protected const float BREAK_NORMAL = 50;
+	protected const float BRAKE_NORMAL = 50;
 	protected const float MAX_SPEED = 220; 
 
 	protected const float STEER_STAY_ANGLE = 80;
@@ -79,7 +79,7 @@ public class BaseTankController : MonoBehaviour
 	{
 		//forward drive
 		if(wc_1_1.rpm < 0)
-			Break();
+			Brake();
 		else
 			Accelerate(1);
 	}
@@ -88,7 +88,7 @@ public class BaseTankController : MonoBehaviour
 	{
 		//backward drive
 		if(wc_1_1.rpm > 0)
-			Break();
+			Brake();
 		else
 			Accelerate(-1);
 	}
@@ -105,7 +105,7 @@ public class BaseTankController : MonoBehaviour
 
 	protected void NotUpAndDownPressed()
 	{
-		Break();
+		Brake();
 		currentWheelStatus = TankWheelStatus.NONE;
 	}
 
@@ -123,13 +123,13 @@ public class BaseTankController : MonoBehaviour
 	protected void ResetWheels()
 	{
 		TorqueWC(0);
-		BreakWC(0);
+		BrakeWC(0);
 		SetWheelsAngle(0);
 
 		currentWheelStatus = TankWheelStatus.NONE;
 	}
 
-	protected void BreakWC(float _value)
+	protected void BrakeWC(float _value)
 	{
 		wc_1_1.brakeTorque = _value;
 		wc_1_2.brakeTorque = _value;
@@ -161,7 +161,7 @@ public class BaseTankController : MonoBehaviour
 	{
 		currentWheelStatus = TankWheelStatus.ACCELERATE;
 
-		BreakWC(0);
+		BrakeWC(0);
 		TorqueWC(TORQUE_NORMAL * _plusOrMinus);
 
 		// Above currentMaxSpeed rpm, torque is cut for this frame.
@@ -169,12 +169,12 @@ public class BaseTankController : MonoBehaviour
 			TorqueWC(0);
 	}
 
-	protected void Break()
+	protected void Brake()
 	{
 		currentWheelStatus = TankWheelStatus.ACCELERATE;
 
 		TorqueWC(0);
-		BreakWC(BREAK_NORMAL);
+		BrakeWC(BRAKE_NORMAL);
 	}
 
 	protected void Steer(float _plusOrMinus)
@@ -184,7 +184,7 @@ public class BaseTankController : MonoBehaviour
 			SetWheelsAngle(STEER_MOVING_ANGLE * _plusOrMinus);
 		else
 		{
-			BreakWC(0);
+			BrakeWC(0);
 			TorqueWC(TORQUE_STEER);
 
 			//for more Angels of steering and more speed on round corners

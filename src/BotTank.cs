@@ -210,7 +210,7 @@ public class BotTank : BaseTankController
 	protected override void OnZeroHealth ()
 	{
 		isBotDestroyed = true;
-		Break();
+		Brake();
 		// Must run before base.OnZeroHealth destroys this object.
 		GameApp.Instance.SharedLevelController.OnBotDestroy();
 
