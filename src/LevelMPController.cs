@@ -229,24 +229,18 @@ public class LevelMPController : MonoBehaviour
 		// score at 676.
 		float _texSize = Screen.height * 0.1f;
 
-		Rect _resultRect = new Rect(Screen.width / 2 - _texSize * 1.5f, _texSize, _texSize, _texSize); 
-
-		return _resultRect;
+		return new Rect(Screen.width / 2 - _texSize * 1.5f, _texSize, _texSize, _texSize);
 	}
 
 	Rect GetClientScoreRect()
 	{
 		float _texSize = Screen.height * 0.1f;
-		Rect _resultRect = new Rect(Screen.width / 2 + _texSize / 2, _texSize, _texSize, _texSize); 
-
-		return _resultRect;
+		return new Rect(Screen.width / 2 + _texSize / 2, _texSize, _texSize, _texSize);
 	}
 
 	Rect GetScoreDivRect()
 	{
 		float _texSize = Screen.height * 0.1f;
-		Rect _resultRect = new Rect(Screen.width / 2 - _texSize / 2, _texSize, _texSize, _texSize); 
-
-		return _resultRect;
+		return new Rect(Screen.width / 2 - _texSize / 2, _texSize, _texSize, _texSize);
 	}
 }

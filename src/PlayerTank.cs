@@ -441,25 +441,21 @@ public class PlayerTank : BaseTankController {
     }
 
     /// <summary>
-    /// Rect takes x, y, width, height, so here "right" is the width, "bottom" is y and "top" is
-    /// height. On a 720-high screen, sideHeight is 180 and the up arrow is 232.2 wide at x = width
+    /// On a 720-high screen, sideHeight is 180 and the up arrow is 232.2 wide at x = Screen.width
     /// − 232.2, y = 360.
     /// </summary>
     Rect GetUpArrowRect()
     {
-        Rect result;
-        float left, right, bottom, top;
+        float x, y, width, height;
 
         float sideHeight = Screen.height * 0.25f;
-        right = sideHeight * 1.29f;
+        width = sideHeight * 1.29f;
 
-        left = Screen.width - right;
-        bottom = Screen.height - sideHeight * 2;
-        top = sideHeight;
+        x = Screen.width - width;
+        y = Screen.height - sideHeight * 2;
+        height = sideHeight;
 
-        result = new Rect(left, bottom, right, top);
-
-        return result;
+        return new Rect(x, y, width, height);
     }
 
     /// <summary>
@@ -467,19 +463,16 @@ public class PlayerTank : BaseTankController {
     /// </summary>
     Rect GetDownArrowRect()
     {
-        Rect result;
-        float left, right, bottom, top;
+        float x, y, width, height;
 
         float sideHeight = Screen.height * 0.25f;
-        right = sideHeight * 1.29f;
+        width = sideHeight * 1.29f;
 
-        left = Screen.width - right;
-        bottom = Screen.height - sideHeight;
-        top = sideHeight;
+        x = Screen.width - width;
+        y = Screen.height - sideHeight;
+        height = sideHeight;
 
-        result = new Rect(left, bottom, right, top);
-
-        return result;
+        return new Rect(x, y, width, height);
     }
 
     /// <summary>
@@ -488,37 +481,31 @@ public class PlayerTank : BaseTankController {
     /// </summary>
     Rect GetLeftArrowRect()
     {
-        Rect result;
-        float left, right, bottom, top;
+        float x, y, width, height;
 
         float sideHeight = Screen.height * 0.25f;
-        right = sideHeight * 1.4f;
+        width = sideHeight * 1.4f;
 
-        left = 0;
-        bottom = Screen.height - sideHeight;
-        top = sideHeight;
+        x = 0;
+        y = Screen.height - sideHeight;
+        height = sideHeight;
 
-        result = new Rect(left, bottom, right, top);
-
-        return result;
+        return new Rect(x, y, width, height);
     }
 
     Rect GetRightArrowRect()
     {
-        Rect result;
-        float left, right, bottom, top;
+        float x, y, width, height;
 
         float sideHeight = Screen.height * 0.25f;
-        right = sideHeight * 1.4f;
+        width = sideHeight * 1.4f;
 
         // Starts where the left arrow ends.
-        left = right;
-        bottom = Screen.height - sideHeight;
-        top = sideHeight;
+        x = width;
+        y = Screen.height - sideHeight;
+        height = sideHeight;
 
-        result = new Rect(left, bottom, right, top);
-
-        return result;
+        return new Rect(x, y, width, height);
     }
 
     /// <summary>
@@ -526,19 +513,16 @@ public class PlayerTank : BaseTankController {
     /// </summary>
     Rect GetShootRect()
     {
-        Rect result;
-        float left, right, bottom, top;
+        float x, y, width, height;
 
         float sideHeight = Screen.height * 0.25f;
-        right = sideHeight;
+        width = sideHeight;
 
-        left = Screen.width - GetDownArrowRect().width - right;
-        bottom = Screen.height - sideHeight;
-        top = sideHeight;
+        x = Screen.width - GetDownArrowRect().width - width;
+        y = Screen.height - sideHeight;
+        height = sideHeight;
 
-        result = new Rect(left, bottom, right, top);
-
-        return result;
+        return new Rect(x, y, width, height);
     }
 
     /// <summary>
@@ -546,70 +530,58 @@ public class PlayerTank : BaseTankController {
     /// </summary>
     Rect GetShoot2Rect()
     {
-        Rect result;
-        float left, right, bottom, top;
+        float x, y, width, height;
 
         float sideHeight = Screen.height * 0.25f;
-        right = sideHeight;
+        width = sideHeight;
 
-        left = 0;
-        bottom = GetLeftArrowRect().y - sideHeight;
-        top = sideHeight;
+        x = 0;
+        y = GetLeftArrowRect().y - sideHeight;
+        height = sideHeight;
 
-        result = new Rect(left, bottom, right, top);
-
-        return result;
+        return new Rect(x, y, width, height);
     }
 
     Rect GetScoreRect()
     {
-        Rect result;
-        float left, right, bottom, top;
+        float x, y, width, height;
 
         float sideHeight = Screen.height * 0.1f;
-        right = sideHeight;
+        width = sideHeight;
 
-        left = Screen.width / 2 + right / 2;
-        bottom = sideHeight;
-        top = sideHeight;
+        x = Screen.width / 2 + width / 2;
+        y = sideHeight;
+        height = sideHeight;
 
-        result = new Rect(left, bottom, right, top);
-
-        return result;
+        return new Rect(x, y, width, height);
     }
 
     Rect GetScoreDivRect()
     {
-        Rect result;
-        float left, right, bottom, top;
+        float x, y, width, height;
 
         float sideHeight = Screen.height * 0.1f;
-        right = sideHeight;
+        width = sideHeight;
 
-        left = Screen.width / 2 - right / 2;
-        bottom = sideHeight;
-        top = sideHeight;
+        x = Screen.width / 2 - width / 2;
+        y = sideHeight;
+        height = sideHeight;
 
-        result = new Rect(left, bottom, right, top);
-
-        return result;
+        return new Rect(x, y, width, height);
     }
 
     Rect GetMenuRect()
     {
-        Rect result;
-        float left, right, bottom, top;
+        float x, y, width, height;
 
         float sideHeight = Screen.height * 0.15f;
-        right = sideHeight;
+        width = sideHeight;
 
-        left = 0;
-        bottom = 0;
-        top = sideHeight;
+        x = 0;
+        y = 0;
+        height = sideHeight;
 
-        result = new Rect(left, bottom, right, top);
-
-        return result;
+        return new Rect(x, y, width, height);
     }
 
     /// <summary>
@@ -618,19 +590,16 @@ public class PlayerTank : BaseTankController {
     /// </summary>
     Rect GetHeartRect()
     {
-        Rect result;
-        float left, right, bottom, top;
+        float x, y, width, height;
 
         float sideHeight = Screen.height * 0.15f;
-        right = sideHeight;
+        width = sideHeight;
 
-        left = Screen.width - right * 1.5f;
-        bottom = sideHeight * 0.5f;
-        top = sideHeight;
+        x = Screen.width - width * 1.5f;
+        y = sideHeight * 0.5f;
+        height = sideHeight;
 
-        result = new Rect(left, bottom, right, top);
-
-        return result;
+        return new Rect(x, y, width, height);
     }
 
     /// <summary>
@@ -638,35 +607,29 @@ public class PlayerTank : BaseTankController {
     /// </summary>
     Rect GetBonusSpeedRect()
     {
-        Rect result;
-        float left, right, bottom, top;
+        float x, y, width, height;
 
         float sideHeight = Screen.height * 0.1f;
-        right = sideHeight;
+        width = sideHeight;
 
-        left = right / 2;
-        bottom = GetMenuRect().height  + sideHeight;
-        top = sideHeight;
+        x = width / 2;
+        y = GetMenuRect().height  + sideHeight;
+        height = sideHeight;
 
-        result = new Rect(left, bottom, right, top);
-
-        return result;
+        return new Rect(x, y, width, height);
     }
 
     Rect GetBonusShootRect()
     {
-        Rect result;
-        float left, right, bottom, top;
+        float x, y, width, height;
 
         float sideHeight = Screen.height * 0.1f;
-        right = sideHeight;
+        width = sideHeight;
 
-        left = right / 2;
-        bottom = GetMenuRect().height + sideHeight + sideHeight;
-        top = sideHeight;
+        x = width / 2;
+        y = GetMenuRect().height + sideHeight + sideHeight;
+        height = sideHeight;
 
-        result = new Rect(left, bottom, right, top);
-
-        return result;
+        return new Rect(x, y, width, height);
     }
 }
