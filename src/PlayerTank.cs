@@ -186,29 +186,29 @@ public class PlayerTank : BaseTankController {
         {
             foreach (Touch item in Input.touches)
             {
-                Vector2 item2 = item.position;
+                Vector2 guiPos = item.position;
                 // Touch y counts from the bottom and GUI rects from the top, so y is flipped.
-                item2.y = Screen.height - item2.y;
+                guiPos.y = Screen.height - guiPos.y;
 
                 // A touch presses at most one of up or down; shoot and menu are checked
                 // independently.
-                if (upArrowRect.Contains(item2))
+                if (upArrowRect.Contains(guiPos))
                 {
                     currentUAtxt = upArrowPressedTxt;
                     UpPressed();
                 }
-                else if (downArrowRect.Contains(item2))
+                else if (downArrowRect.Contains(guiPos))
                 {
                     currentDAtxt = downArrowPressedTxt;
                     DownPressed();
                 }
 
-                if (shootRect.Contains(item2) || shoot2Rect.Contains(item2))
+                if (shootRect.Contains(guiPos) || shoot2Rect.Contains(guiPos))
                 {
                     ShootPressed();
                 }
 
-                if (menuRect.Contains(item2))
+                if (menuRect.Contains(guiPos))
                 {
                     if (isMultiplayer)
                     {
@@ -224,16 +224,16 @@ public class PlayerTank : BaseTankController {
             // Second pass: each touch presses at most one of left or right.
             foreach (Touch item in Input.touches)
             {
-                Vector2 item2 = item.position;
-                item2.y = Screen.height - item2.y;
+                Vector2 guiPos = item.position;
+                guiPos.y = Screen.height - guiPos.y;
 
 
-                if (leftArrowRect.Contains(item2))
+                if (leftArrowRect.Contains(guiPos))
                 {
                     currentLAtxt = leftArrowPressedTxt;
                     LeftPressed();
                 }
-                else if (rightArrowRect.Contains(item2))
+                else if (rightArrowRect.Contains(guiPos))
                 {
                     currentRAtxt = rightArrowPressedTxt;
                     RightPressed();
