@@ -273,7 +273,7 @@ public class GameApp : MonoBehaviour
 		int _currentLevel = PlayerPrefs.GetInt("current_scene") + 1;
 
 		//for first build - only 3 scenes
-		if(_currentLevel == 4)
+		if(_currentLevel == (int)GameScenes.END_POINT)
 			LoadScene(GameScenes.START_SCENE);
 		else
 			StartCoroutine( WaitAndLoadScene( (GameScenes)_currentLevel));

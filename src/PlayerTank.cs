@@ -108,13 +108,12 @@ public class PlayerTank : BaseTankController {
 	}
 
     /// <summary>
-    /// Restores base speed, normal fire rate and gray bonus icons. 220 must match the checks in
-    /// OnTriggerEnter and WaitAndSetNormalSpeed.
+    /// Restores base speed, normal fire rate and gray bonus icons.
     /// </summary>
     protected override void OnEnable()
     {
         RECHARGE_TIME = RECHARGE_TIME_CONST;
-        currentMaxSpeed = 220.0f;    
+        currentMaxSpeed = MAX_SPEED;
         curSpeedBonusTxt = speedBonusGrayTxt;
         curShootBonusTxt = shootBonusGrayTxt;
         base.OnEnable();
@@ -293,7 +292,7 @@ public class PlayerTank : BaseTankController {
         {
             // Applies only at base speed, so a second pickup neither stacks nor extends the boost:
             // 220 becomes 330 for 50 seconds.
-            if (currentMaxSpeed == 220.0f)
+            if (currentMaxSpeed == MAX_SPEED)
             {
                 currentMaxSpeed *= 1.5f;
                 curSpeedBonusTxt = speedBonusTxt;
@@ -340,7 +339,7 @@ public class PlayerTank : BaseTankController {
     void NetworkCollisionBulletEvent()
     {
         // 10 per hit, so ten hits from full health.
-        health -= 10;
+        health -= BULLET_DAMAGE;
         base.OnCollisionEnter();
     }
 
@@ -367,7 +366,7 @@ public class PlayerTank : BaseTankController {
     {
         yield return new WaitForSeconds(_time);
         curSpeedBonusTxt = speedBonusGrayTxt;
-        currentMaxSpeed = 220.0f;
+        currentMaxSpeed = MAX_SPEED;
     }
 
     IEnumerator WaitAndSetNormalShoot(float _time)
